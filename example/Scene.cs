@@ -77,24 +77,30 @@ public class Scene
     }
 
     public void Hover(int row, int col) {
-        foreach (Transform child in Spawner.Container) {
-            Tile tile = child.GetComponent<Tile>();
-            if (tile != null && tile.Row == row && tile.Column == col) {
-                Engine.MouseEnter(child.gameObject);
+        foreach (Tile tile in Tiles()) {
+            if (tile.Row == row && tile.Column == col) {
+                Engine.MouseEnter(tile.gameObject);
             }
         }
     }
 
-    public string Board() {
+    private List<Tile> Tiles() {
         List<Tile> tiles = new List<Tile>();
-        int rowCount = 0, colCount = 0;
         foreach (Transform child in Spawner.Container) {
             Tile tile = child.GetComponent<Tile>();
             if (tile != null) {
                 tiles.Add(tile);
-                rowCount = Math.Max(rowCount, tile.Row + 1);
-                colCount = Math.Max(colCount, tile.Column + 1);
             }
+        }
+        return tiles;
+    }
+
+    public string Board() {
+        List<Tile> tiles = Tiles();
+        int rowCount = 0, colCount = 0;
+        foreach (Tile tile in tiles) {
+            rowCount = Math.Max(rowCount, tile.Row + 1);
+            colCount = Math.Max(colCount, tile.Column + 1);
         }
         char[,] cells = new char[rowCount, colCount];
         foreach (Tile tile in tiles) {
