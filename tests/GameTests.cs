@@ -8,11 +8,6 @@ using Xunit;
 
 public class GameTests
 {
-    private static readonly int[,] LitPath = {
-        {1, 0}, {1, 1}, {1, 2}, {1, 3}, {1, 4}, {1, 5}, {1, 6}, {2, 6}, {3, 6}, {3, 5}, {3, 4},
-        {3, 3}, {3, 2}, {4, 2}, {5, 2}, {5, 3}, {5, 4}, {5, 5}, {6, 5}, {7, 5}, {7, 4}, {7, 3}
-    };
-
     private readonly Scene _scene;
 
     public GameTests() {
@@ -26,62 +21,64 @@ public class GameTests
         return _scene.Board().Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
-    private char At(int row, int col) {
-        string[] board = Board();
-        return board[7 - row][col];
+    private char OnTheFirstLevelAt(int col) {
+        return Board()[0][col];
     }
 
-    private void LightPath(int count) {
-        for (int i = 0; i < count; i++) {
-            _scene.Hover(LitPath[i, 0], LitPath[i, 1]);
+    private void LightEveryFloorTile() {
+        for (int row = 0; row < 8; row++) {
+            for (int col = 0; col < 8; col++) {
+                _scene.Hover(row, col);
+            }
         }
     }
 
     [Fact]
-    public void LevelSpawnShowsTheSixthLevel() {
-        string[] board = Board();
-        Assert.Equal(8, board.Length);
-        Assert.Equal("##B...##", board[0]);
-        Assert.Equal("W#######", board[7]);
+    public void LevelSpawnShowsTheFirstLevel() {
+        Assert.Equal(new[] { "W.....B" }, Board());
     }
 
     [Fact]
     public void LightingLastsActiveDurationFromTheFirstHover() {
-        _scene.Hover(1, 0);
-        Assert.Equal('+', At(1, 0));
+        _scene.Hover(0, 1);
+        Assert.Equal('+', OnTheFirstLevelAt(1));
         _scene.Wait(5);
-        _scene.Hover(1, 0);
+        _scene.Hover(0, 1);
         _scene.Wait(4.9f);
-        Assert.Equal('+', At(1, 0));
+        Assert.Equal('+', OnTheFirstLevelAt(1));
         _scene.Wait(0.2f);
-        Assert.Equal('.', At(1, 0));
+        Assert.Equal('.', OnTheFirstLevelAt(1));
     }
 
     [Fact]
     public void HoveringAWallTheStartOrTheEndChangesNothing() {
+        LightEveryFloorTile();
+        _scene.Wait(3.9f);
         string before = _scene.Board();
-        _scene.Hover(0, 1);
+        _scene.Hover(1, 0);
         _scene.Hover(0, 0);
-        _scene.Hover(7, 2);
+        _scene.Hover(2, 4);
         _scene.Wait(Scene.Step);
         Assert.Equal(before, _scene.Board());
     }
 
     [Fact]
     public void WalkingStepsOneTileEachMoveSpeedAlongTheLitPath() {
-        LightPath(LitPath.GetLength(0));
+        LightEveryFloorTile();
         _scene.Wait(0.3f);
-        Assert.Equal('W', At(1, 0));
+        Assert.Equal('W', OnTheFirstLevelAt(1));
         _scene.Wait(0.26f);
-        Assert.Equal('W', At(1, 1));
-        Assert.Equal('+', At(1, 0));
+        Assert.Equal('W', OnTheFirstLevelAt(2));
+        Assert.Equal('+', OnTheFirstLevelAt(1));
     }
 
     [Fact]
     public void WithNoLitPathTheBearStaysWhereItIs() {
-        LightPath(LitPath.GetLength(0) - 1);
+        for (int col = 1; col < 5; col++) {
+            _scene.Hover(0, col);
+        }
         _scene.Wait(1);
-        Assert.Equal('W', At(0, 0));
+        Assert.Equal('W', OnTheFirstLevelAt(0));
     }
 
     [Fact]
@@ -89,20 +86,20 @@ public class GameTests
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(output);
-        LightPath(LitPath.GetLength(0));
-        _scene.Wait(6.2f);
+        LightEveryFloorTile();
+        _scene.Wait(1.8f);
         Console.SetOut(console);
 
         string[] yays = Array.FindAll(output.ToString().Split('\n'), line => line.Contains(" plays at pitch "));
         Assert.Single(yays);
         float pitch = float.Parse(yays[0].Split(' ')[4]);
         Assert.InRange(pitch, 0.9f, 1.1f);
-        Assert.Equal('W', At(7, 2));
+        Assert.Equal('W', OnTheFirstLevelAt(6));
         string[] board = Board();
-        Assert.Equal("hug", board[8]);
-        string[] heart = board[9].Split(' ');
+        Assert.Equal("hug", board[1]);
+        string[] heart = board[2].Split(' ');
         _scene.Wait(1);
-        string[] later = Board()[9].Split(' ');
+        string[] later = Board()[2].Split(' ');
         Assert.True(float.Parse(later[1]) > float.Parse(heart[1]));
         Assert.True(float.Parse(later[2]) < float.Parse(heart[2]));
         _scene.Wait(1.1f);
@@ -110,11 +107,20 @@ public class GameTests
     }
 
     [Fact]
-    public void NextLevelAfterDurationIsTheFirstAfterTheLast() {
-        LightPath(LitPath.GetLength(0));
-        _scene.Wait(7.9f);
+    public void NextLevelAfterDurationIsTheSecond() {
+        LightEveryFloorTile();
+        _scene.Wait(3.5f);
         Assert.Contains("hug", Board());
         _scene.Wait(0.4f);
+        Assert.Equal(new[] { "....B", "##.##", "W...." }, Board());
+    }
+
+    [Fact]
+    public void TheLevelAfterTheLastIsTheFirst() {
+        for (int level = 0; level < 6; level++) {
+            LightEveryFloorTile();
+            _scene.Wait(9);
+        }
         Assert.Equal(new[] { "W.....B" }, Board());
     }
 }

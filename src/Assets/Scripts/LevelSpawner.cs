@@ -82,7 +82,7 @@ public class LevelSpawner : MonoBehaviour
         levels.Add(new LevelData(level6));
 
         _levels = levels;
-        _currentLevel = 5;
+        _currentLevel = 0;
     }
 
     void Start()
