@@ -20,7 +20,7 @@ public class Tile : MonoBehaviour
     public static int END = 3;
     public static float SCALE = 1f;
 
-    private int currentState = -1;
+    private int currentState = INVALID;
 
     public void SetPosition(int row, int col, TextMesh DebugTextMesh) {
         Row = row;
@@ -39,7 +39,7 @@ public class Tile : MonoBehaviour
     void Start()
     {
         _renderer = GetComponent<SpriteRenderer>();
-        if (currentState > -1) {
+        if (currentState > INVALID) {
             SetState(currentState);
         }
         transform.localScale = new Vector3(SCALE, SCALE, 1f);
