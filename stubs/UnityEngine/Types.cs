@@ -70,10 +70,6 @@ namespace UnityEngine
         public static int Abs(int value) {
             return Math.Abs(value);
         }
-
-        public static int FloorToInt(float value) {
-            return (int)Math.Floor(value);
-        }
     }
 
     public static class Random

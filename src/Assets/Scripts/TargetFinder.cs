@@ -217,7 +217,7 @@ public class TargetFinder : MonoBehaviour
             _hugging = true;
             EventManager.TriggerHug();
 
-            AudioSource yay = YaySounds[Mathf.FloorToInt(Random.Range(0, YaySounds.Count))];
+            AudioSource yay = YaySounds[Random.Range(0, YaySounds.Count)];
             yay.pitch = Random.Range(0.9f, 1.1f);
             yay.Play();
             return;
