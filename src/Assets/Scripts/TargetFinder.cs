@@ -42,7 +42,7 @@ public class TargetFinder : MonoBehaviour
     private PathNode _targetNode;
     private PathNode[,] _pathNodes;
 
-    private float _timeSinceMoved;
+    private float _lastMoveTime;
     private Vector2 _positionOffset;
 
     private bool _hugging;
@@ -223,7 +223,7 @@ public class TargetFinder : MonoBehaviour
             return;
         }
 
-        if (Time.time - _timeSinceMoved < MoveSpeed) {
+        if (Time.time - _lastMoveTime < MoveSpeed) {
             return;
         }
 
@@ -243,6 +243,6 @@ public class TargetFinder : MonoBehaviour
 
         transform.position = new Vector3(nextTile.GridPosition.Col + _positionOffset.x, nextTile.GridPosition.Row + _positionOffset.y, -1f);
         _startNode = nextTile;
-        _timeSinceMoved = Time.time;
+        _lastMoveTime = Time.time;
     }
 }
